@@ -1,5 +1,6 @@
 using System.IO;
 using System.Net;
+using System.Threading.Tasks;
 using FCMWebService.Model;
 using Xunit;
 
@@ -45,6 +46,13 @@ namespace FCMWebService.Tests
             string id = Get("AddNewAccount/52500");
             Assert.Equal("Nap Them Tien", Get("CheckCredit/" + id));
             Assert.Equal("52500", Get("CheckMoney/" + id));
+
+            string[] ids = new string[8];
+            Parallel.For(0, ids.Length, i => ids[i] = new Service1().AddNewAccount("100"));
+            foreach (string each in ids)
+            {
+                Assert.Equal("100", Get("Refund/" + each));
+            }
         }
 
         [Fact]

@@ -49,7 +49,7 @@ namespace FCMWebService
                         cardId = lastRecordCard.CardID + 1;
                     }
                     CardTurn newTurn = new CardTurn() { CardTurnID = turnId, TurnDate = now, Money = moneyT,
-                        CardID = cardId };
+                        Card = newCard };
                     Transaction newTransaction = new Transaction() { TransactionDate = now, TotalMoney = moneyT, CardTurnID = turnId, TypeID = 1 };
 
                     
