@@ -243,7 +243,7 @@ namespace FCMWebService
 
         public string CreateID()
         {
-            string id = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789";
+            string characters = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789";
             char[] stringChar = new char[8];
             byte[] buffer = new byte[4];
 
@@ -252,12 +252,11 @@ namespace FCMWebService
                 for (int i = 0; i < stringChar.Length; i++)
                 {
                     random.GetBytes(buffer);
-                    stringChar[i] = id[(int)(BitConverter.ToUInt32(buffer, 0) % (uint)id.Length)];
+                    stringChar[i] = characters[(int)(BitConverter.ToUInt32(buffer, 0) % (uint)characters.Length)];
                 }
             }
 
-            string turnId = new String(stringChar);
-            return turnId;
+            return new String(stringChar);
         }
     }
 }
