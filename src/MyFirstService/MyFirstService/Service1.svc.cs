@@ -135,11 +135,7 @@ namespace FCMWebService
 
                 CardTurn oldCard = db.CardTurns.SingleOrDefault(c => c.CardTurnID == id);
 
-                decimal oldMoney = oldCard.Money;
-
-                decimal newMoney = oldMoney + moneyT;
-
-                oldCard.Money = newMoney;
+                oldCard.Money += moneyT;
 
                 db.SubmitChanges();
 
@@ -147,15 +143,11 @@ namespace FCMWebService
             }
             else if(status.Equals(TaiKhoanMoi))
             {
-                id = AddNewAccount(money);
-
-                return id;
+                return AddNewAccount(money);
             }
             else if(status.Equals(LuotMoi))
             {
-                string newId = AddNewTurn(id, money);
-
-                return newId;
+                return AddNewTurn(id, money);
             }
             else
                 return "Them tien that bai";
@@ -165,8 +157,6 @@ namespace FCMWebService
         {
             DataClasses1DataContext db = new DataClasses1DataContext();
             CardTurn oldCard = db.CardTurns.SingleOrDefault(c => c.CardTurnID == id);
-
-            DateTime now = DateTime.Now;
 
             if(oldCard != null && !oldCard.Card.IsFree)
             {
@@ -186,11 +176,7 @@ namespace FCMWebService
             DataClasses1DataContext db = new DataClasses1DataContext();
             CardTurn oldCard = db.CardTurns.SingleOrDefault(c => c.CardTurnID == id);
 
-            decimal money = oldCard.Money;
-
-            string result = Convert.ToString(money);
-
-            return result;
+            return Convert.ToString(oldCard.Money);
         }
 
         public string Refund(string id)
