@@ -31,23 +31,16 @@ namespace FCMWebService
             while (true)
             {
                 string turnId = CreateID();
-                int cardId = 1;
 
                 DataClasses1DataContext db = new DataClasses1DataContext();
 
                 var turnInDatabase = db.CardTurns.SingleOrDefault(c => c.CardTurnID == turnId);
-                var lastRecordCard = db.Cards.ToList().LastOrDefault();
 
                 if (turnInDatabase == null)
                 {
                     decimal moneyT = decimal.Parse(money);
                     DateTime now = DateTime.Now;
                     Card newCard = new Card() { CreatedDate = now, IsFree = false };
-
-                    if (lastRecordCard != null)
-                    {
-                        cardId = lastRecordCard.CardID + 1;
-                    }
                     CardTurn newTurn = new CardTurn() { CardTurnID = turnId, TurnDate = now, Money = moneyT,
                         Card = newCard };
                     Transaction newTransaction = new Transaction() { TransactionDate = now, TotalMoney = moneyT, CardTurnID = turnId, TypeID = 1 };
